@@ -16,7 +16,7 @@ check "one argument prints usage, runs nothing" '[[ $out == Usage:* && ! -e $NET
 out=$(tool "My App" App.exe)
 check "add rule" 'grep -qxF "name=My App${T}dir=in${T}action=allow${T}program=$tmp/bin/App.exe" "$NETSH_RULES"'
 
-tool "My" Other.exe > /dev/null
+out=$(tool "My" Other.exe)
 out=$(tool "My App" App.exe /u)
 check "/u deletes only that name" '! grep -q "^name=My App" "$NETSH_RULES" && grep -q "^name=My$T" "$NETSH_RULES"'
 
