@@ -38,7 +38,7 @@ namespace FirewallTool
                 var cmdArguments = string.Format("advfirewall firewall add rule name=\"{0}\" dir=in action=allow program=\"{1}\"" ,exceptionName, path);
                 var cmdStartInfo = new ProcessStartInfo("netsh.exe", cmdArguments)
                 {
-                    CreateNoWindow = true, UseShellExecute = false, Verb = "runas"
+                    CreateNoWindow = true, UseShellExecute = OperatingSystem.IsWindows(), Verb = "runas"
                 };
                 Process.Start(cmdStartInfo);
             }
@@ -59,7 +59,7 @@ namespace FirewallTool
                 string cmdArguments = string.Format("advfirewall firewall delete rule name=\"{0}\"", exceptionName);
                 var processInfo = new ProcessStartInfo("netsh.exe", cmdArguments)
                 {
-                    CreateNoWindow = true, UseShellExecute = false, Verb = "runas" 
+                    CreateNoWindow = true, UseShellExecute = OperatingSystem.IsWindows(), Verb = "runas" 
                 };
                 Process.Start(processInfo);
             }
