@@ -3,7 +3,7 @@
 # since netsh writes to the same pipe.
 root=$(cd "$(dirname "$0")/.." && pwd)
 tmp=$(mktemp -d); trap 'rm -rf "$tmp"' EXIT
-dotnet build "$root/src/FirewallTool_v.1.1.1.1-CS" -o "$tmp/bin" -nologo -v q || exit 1
+dotnet build "$root/src/FirewallTool" -o "$tmp/bin" -nologo -v q || exit 1
 export PATH="$root/stubs:$PATH" NETSH_RULES="$tmp/rules"
 passed=0 failed=0
 check() { if eval "$2"; then passed=$((passed + 1)); else failed=$((failed + 1)); echo "FAIL: $1"; fi; }
