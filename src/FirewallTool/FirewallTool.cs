@@ -12,8 +12,8 @@ namespace FirewallTool
             if (args.Length >= 2)
             {
                 var exceptionName = args[0];
-                var rulePath = args[1];
-                var path = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), rulePath);
+                var exeFileName = args[1];
+                var path = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), exeFileName);
 
                 if (args.Length == 3 && args[2] == "/u")
                 {
